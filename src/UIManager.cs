@@ -14,7 +14,7 @@ public class UIManager : MonoBehaviour {
     public Text cashText;
     public static bool issoundoff;
     private bool isQuit;
-    private GameObject watchAdImage;
+    public GameObject watchAdImage;
 
     private void Awake()
     {

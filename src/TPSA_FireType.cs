@@ -1,0 +1,7 @@
+public class TPSA_FireType
+{
+	public enum Type
+	{
+		Raycast, Physics, Trajectory
+	}
+}
