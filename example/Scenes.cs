@@ -107,11 +107,10 @@ public static class Scenes
 		foreach (string setting in new[] { "Music", "Sound", "Vibration" })
 		{
 			Button on = NewButton(setting + "OnButton", bg);
-			GameObject off = NewButton(setting + "OFFButton", on).gameObject;
+			GameObject off = Obj(setting + "OFFButton", on.transform);
 			off.SetActive(false);
 			Action<GameObject> toggle = setting == "Music" ? ui.MusicOff : setting == "Sound" ? (Action<GameObject>)ui.SoundOff : ui.VibrationOff;
 			on.onClick.AddListener(() => toggle(off));
-			off.GetComponent<Button>().onClick.AddListener(() => toggle(off));
 		}
 		IACP promotion = Add<IACP>("IACP", bg);
 		promotion.btnIAP = NewButton("Promotion", bg, promotion.InAppPromotion);

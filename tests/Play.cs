@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -9,6 +10,7 @@ static class Play
 {
 	public static void Menu()
 	{
+		Advertisement.nextResult = ShowResult.Finished;
 		PlayerPrefs.DeleteAll();
 		UIManager.issoundoff = false;
 		Game.Start();
