@@ -102,10 +102,7 @@ public static class Game
 			case "drag/2":
 				if (!Number(w[1], out x) || !Number(w[2], out y))
 					break;
-				Vector2 end = dragStart + new Vector2(x, y);
-				Frame(null, new Touch { fingerId = 1, position = dragStart, phase = TouchPhase.Began });
-				Frame(null, new Touch { fingerId = 1, position = end, phase = TouchPhase.Moved });
-				Frame(null, new Touch { fingerId = 1, position = end, phase = TouchPhase.Ended });
+				Drag(x, y);
 				return "";
 			case "goto/1":
 				return GoTo(arg);
@@ -118,6 +115,30 @@ public static class Game
 				return Show();
 		}
 		return "Unknown command: " + line.Trim() + "\n";
+	}
+
+	public static void Drag(float x, float y)
+	{
+		Vector2 end = dragStart + new Vector2(x, y);
+		Frame(null, new Touch { fingerId = 1, position = dragStart, phase = TouchPhase.Began });
+		Frame(null, new Touch { fingerId = 1, position = end, phase = TouchPhase.Moved });
+		Frame(null, new Touch { fingerId = 1, position = end, phase = TouchPhase.Ended });
+	}
+
+	// Swipes until the camera's centre ray points at the spot, as a player steers and aims.
+	public static void TurnTo(Vector3 point)
+	{
+		for (int i = 0; i < 12; i++)
+		{
+			Transform cam = Camera.main.transform;
+			Vector3 to = point - cam.position;
+			float angle = (Mathf.Atan2(to.x, to.z) - Mathf.Atan2(cam.forward.x, cam.forward.z)) * Mathf.Rad2Deg;
+			angle = (angle + 540) % 360 - 180;
+			if (Mathf.Abs(angle) < 0.05f)
+				return;
+			// Pixels per degree of touchRotation's turn, aiming or not.
+			Drag(Mathf.Clamp(angle * (TPSA_PlayerController.aim ? 40 : 2), -600, 600), 0);
+		}
 	}
 
 	static bool Number(string s, out float v) { return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v); }
@@ -146,6 +167,9 @@ public static class Game
 			float reach = Mathf.Abs(f.x) * b.extents.x + Mathf.Abs(f.z) * b.extents.z + 0.4f;
 			player.transform.position = new Vector3(b.center.x, b.min.y, b.center.z) + f * reach;
 			player.transform.forward = -f;
+			Frame();
+			TurnTo(b.center);
+			return "";
 		}
 		else
 		{

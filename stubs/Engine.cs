@@ -133,6 +133,8 @@ namespace UnityEngine
 				if (!g.transform.root.gameObject.keptOnLoad)
 					DestroyNow(g);
 			sceneName = name;
+			// The new scene's first fixed step comes after its first Update.
+			fixedTime = 0;
 			building = true;
 			try
 			{
