@@ -468,7 +468,7 @@ public class TPSA_PlayerController : MonoBehaviour
 				else
 				if( CurrentSpeed > 0)
 				{
-					sx = -CurrentSpeed;
+					sx = CurrentSpeed;
 				}
 				else				
 				{				
@@ -500,7 +500,7 @@ public class TPSA_PlayerController : MonoBehaviour
 	void ApplySpeed()
 	{
 		bool incrementSpeed = false;		
-		float moveCap = 100f;
+		float moveCap = 0.5f;
 		float negCap = -1;
 		
 		if(Input.GetMouseButton(2))
