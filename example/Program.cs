@@ -26,7 +26,7 @@ public static class Program
 
 public static class Game
 {
-	static readonly Vector2 stickCentre = new Vector2(200, 200), dragStart = new Vector2(1000, 300);
+	static readonly Vector2 stickCentre = new Vector2(200, 200), dragStart = new Vector2(1000, 324);
 	static Vector2 stick;
 	static TouchPhase? stickPhase;
 
@@ -132,12 +132,14 @@ public static class Game
 		{
 			Transform cam = Camera.main.transform;
 			Vector3 to = point - cam.position;
-			float angle = (Mathf.Atan2(to.x, to.z) - Mathf.Atan2(cam.forward.x, cam.forward.z)) * Mathf.Rad2Deg;
-			angle = (angle + 540) % 360 - 180;
-			if (Mathf.Abs(angle) < 0.05f)
+			float yaw = (Mathf.Atan2(to.x, to.z) - Mathf.Atan2(cam.forward.x, cam.forward.z)) * Mathf.Rad2Deg;
+			float pitch = (Mathf.Atan2(to.y, new Vector3(to.x, 0, to.z).magnitude) - Mathf.Atan2(cam.forward.y, new Vector3(cam.forward.x, 0, cam.forward.z).magnitude)) * Mathf.Rad2Deg;
+			yaw = (yaw + 540) % 360 - 180;
+			if (Mathf.Abs(yaw) < 0.05f && Mathf.Abs(pitch) < 0.05f)
 				return;
-			// Pixels per degree of touchRotation's turn, aiming or not.
-			Drag(Mathf.Clamp(angle * (TPSA_PlayerController.aim ? 40 : 2), -600, 600), 0);
+			// Pixels per degree of touchRotation's turn and of the camera's AimY, aiming or not.
+			bool aim = TPSA_PlayerController.aim;
+			Drag(Mathf.Clamp(yaw * (aim ? 40 : 2), -500, 500), Mathf.Clamp(pitch * (aim ? 40 : 66.7f), -300, 300));
 		}
 	}
 

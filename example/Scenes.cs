@@ -348,6 +348,7 @@ public static class Scenes
 		// The skeleton: the ragdoll has bones of the same names.
 		Transform hips = Obj("Hips", player.transform, new Vector3(0, 1, 0)).transform;
 		Transform spine = Obj("Spine", hips, new Vector3(0, 0.3f, 0)).transform;
+		spine.localRotation = Quaternion.Euler(0, 0, 10);
 		Obj("Head", spine, new Vector3(0, 0.6f, 0));
 		Transform rightHand = Obj("RightHand", spine, new Vector3(0.3f, 0.2f, 0.3f)).transform;
 		Transform leftHand = Obj("LeftHand", spine, new Vector3(-0.3f, 0.2f, 0.3f)).transform;

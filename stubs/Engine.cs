@@ -249,6 +249,7 @@ namespace UnityEngine
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CopyTree(source, map);
+			root.name += "(Clone)";
 			root.transform.position = source.transform.position;
 			root.transform.rotation = source.transform.rotation;
 			foreach (var pair in map.ToList())

@@ -174,10 +174,10 @@ namespace UnityEngine
 				for (int j = i + 1; j < all.Count; j++)
 					if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && all[i].bounds.Intersects(all[j].bounds))
 						now.Add(new KeyValuePair<Collider, Collider>(all[i], all[j]));
-			foreach (var p in now)
-				Send(p, touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
 			foreach (var p in touching.Where(p => !now.Contains(p) && p.Key && p.Value && p.Key.gameObject.activeInHierarchy && p.Value.gameObject.activeInHierarchy).ToList())
 				Send(p, "OnTriggerExit");
+			foreach (var p in now)
+				Send(p, touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
 			touching = now;
 		}
 

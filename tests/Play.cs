@@ -33,6 +33,13 @@ static class Play
 			Assert.Equal("", Game.Run(c));
 	}
 
+	// Walks to each pickup and takes it.
+	public static void Pick(params string[] pickups)
+	{
+		foreach (string p in pickups)
+			Run("goto " + p, "tap Action", "wait 1.5");
+	}
+
 	public static T Find<T>(string name) where T : Component
 	{
 		return GameObject.Find(name).GetComponent<T>();
