@@ -867,7 +867,7 @@ public class TPSA_PlayerController : MonoBehaviour
 	
 			
 			/* Shoot from whitin the cover */
-			if( (Input.GetMouseButton(1) || ForceAimForTesting) &&
+			if( (Input.GetMouseButton(1) || aim || ForceAimForTesting) &&
 				this.PWController.CurrentSelectedWeapon != null && this.PWController.CurrentSelectedWeapon.BulletType != TPSA_BulletType.Type.Melee)
 			{
 					bool canBeFired = true;
