@@ -236,8 +236,8 @@ public static class Scenes
 		GameObject crate = Solid("Crate", new Vector3(10, 0, 14), new Vector3(1.2f, 2.4f, 1.2f));
 		TPSA_PushObject push = crate.AddComponent<TPSA_PushObject>();
 		push.ParentRigidbody = crate.AddComponent<Rigidbody>();
-		push.LeftHandPosition = Obj("LeftHandle", crate.transform, new Vector3(-0.4f, 1.4f, 0.6f)).transform;
-		push.RightHandPosition = Obj("RightHandle", crate.transform, new Vector3(0.4f, 1.4f, 0.6f)).transform;
+		push.LeftHandPosition = Obj("LeftHandle", crate.transform, new Vector3(-0.3f, 0.6f, 0.5f)).transform;
+		push.RightHandPosition = Obj("RightHandle", crate.transform, new Vector3(0.3f, 0.6f, 0.5f)).transform;
 
 		GameObject water = Obj("Water", null, new Vector3(0, 0, -65));
 		water.AddComponent<WaterBase>();
@@ -257,11 +257,13 @@ public static class Scenes
 		Add<virtualJoystick>("Joystick");
 	}
 
+	// A scaled unit box standing on the ground; vaults read the height from the scale.
 	static GameObject Solid(string name, Vector3 position, Vector3 size)
 	{
 		GameObject g = Obj(name, null, position);
 		g.transform.rotation = Quaternion.Euler(0, 180, 0);
-		Box(g, size, new Vector3(0, size.y / 2, 0));
+		g.transform.localScale = size;
+		Box(g, Vector3.one, new Vector3(0, 0.5f, 0));
 		return g;
 	}
 
