@@ -161,6 +161,11 @@ namespace UnityEngine
 		}
 	}
 
+	public class MissingReferenceException : Exception
+	{
+		public MissingReferenceException(string message) : base(message) { }
+	}
+
 	public class YieldInstruction { }
 
 	public class WaitForSeconds : YieldInstruction
@@ -233,7 +238,12 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 		public Vector3 position
 		{
-			get { return parentTransform == null ? localPosition : parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.lossyScale, localPosition); }
+			get
+			{
+				if (destroyed)
+					throw new MissingReferenceException("The Transform of '" + name + "' has been destroyed but you are still trying to access it.");
+				return parentTransform == null ? localPosition : parentTransform.position + parentTransform.rotation * Vector3.Scale(parentTransform.lossyScale, localPosition);
+			}
 			set
 			{
 				if (parentTransform == null)
