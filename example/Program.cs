@@ -106,6 +106,13 @@ public static class Game
 				return "";
 			case "goto/1":
 				return GoTo(arg);
+			case "look/1":
+				GameObject seen = GameObject.Find(arg);
+				if (seen == null)
+					return "No " + arg + " to look at.\n";
+				Collider body = seen.GetComponent<Collider>();
+				TurnTo(body != null && !body.isTrigger ? body.bounds.center : seen.transform.position);
+				return "";
 			case "wait/1":
 				if (!Number(arg, out x))
 					break;
@@ -156,9 +163,12 @@ public static class Game
 	// onto the place itself.
 	static string GoTo(string name)
 	{
-		GameObject target = GameObject.Find(name), player = GameObject.FindGameObjectWithTag("Player");
-		if (target == null || player == null)
+		// Found by its controller: aiming at a tagged object lends the player that tag for a frame.
+		GameObject target = GameObject.Find(name);
+		TPSA_PlayerController pc = UnityEngine.Object.FindObjectOfType<TPSA_PlayerController>();
+		if (target == null || pc == null)
 			return "No " + name + " to go to.\n";
+		GameObject player = pc.gameObject;
 		Collider solid = target.GetComponentsInChildren<Collider>().FirstOrDefault(c => !c.isTrigger && c.gameObject == target);
 		if (solid != null)
 		{
