@@ -223,7 +223,8 @@ public static class Game
 		return s.ToString();
 	}
 
-	static string Clip(Animation a)
+	// The legacy clip an enemy or civilian plays.
+	public static string Clip(Animation a)
 	{
 		foreach (string clip in new[] { "Walking", "Run", "Fire_squat", "IDLE", "Daying_on_belt", "maleWalk", "maleIdle", "maleDeath03" })
 			if (a.IsPlaying(clip))

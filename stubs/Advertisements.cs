@@ -17,7 +17,6 @@ namespace UnityEngine.Advertisements
 		public static ShowResult nextResult = ShowResult.Finished;
 		public static bool isInitialized { get; private set; }
 		public static void Initialize(string gameId) { isInitialized = true; }
-		public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
 		public static bool IsReady(string placementId) { return isInitialized; }
 		public static void Show(string placementId, ShowOptions options)
 		{

@@ -98,7 +98,6 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		HashSet<string> playing = new HashSet<string>();
-		public bool isPlaying { get { return playing.Count > 0; } }
 		public bool IsPlaying(string name) { return playing.Contains(name); }
 		public bool Play(string name)
 		{
@@ -109,6 +108,5 @@ namespace UnityEngine
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public void Stop(string name) { playing.Remove(name); }
-		public void Stop() { playing.Clear(); }
 	}
 }

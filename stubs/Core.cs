@@ -30,7 +30,6 @@ namespace UnityEngine
 			go.transform.root.gameObject.keptOnLoad = true;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Copy(original, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)EngineHost.Copy(original, position, rotation); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return EngineHost.Copy(original, position, rotation); }
 
@@ -95,7 +94,6 @@ namespace UnityEngine
 
 		public static GameObject Find(string name) { return EngineHost.Active().FirstOrDefault(g => g.name == name); }
 		public static GameObject FindGameObjectWithTag(string tag) { return EngineHost.Active().FirstOrDefault(g => g.tag == tag); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineHost.Active().Where(g => g.tag == tag).ToArray(); }
 	}
 
@@ -195,17 +193,15 @@ namespace UnityEngine
 				EngineHost.coroutines.Add(c);
 			return c;
 		}
-		public void StopAllCoroutines() { EngineHost.coroutines.RemoveAll(c => c.owner == this); }
 
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
 		}
-		public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => i.owner == this); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -229,11 +225,7 @@ namespace UnityEngine
 				rotation = r;
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 		public Vector3 position
@@ -272,7 +264,6 @@ namespace UnityEngine
 		}
 		public void Translate(Vector3 translation) { position += rotation * translation; }
 		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
 		// A path of child names, as "Canvas/BG/Button".
 		public Transform Find(string path)
@@ -316,7 +307,7 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime, time, unscaledDeltaTime, timeScale = 1, fixedDeltaTime = 0.02f;
+		public static float deltaTime, time, timeScale = 1, fixedDeltaTime = 0.02f;
 		public static int frameCount;
 	}
 

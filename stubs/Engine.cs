@@ -64,7 +64,6 @@ namespace UnityEngine
 			if (pendingScene != null)
 				LoadScene();
 			Time.frameCount++;
-			Time.unscaledDeltaTime = seconds;
 			Time.deltaTime = seconds * Time.timeScale;
 			Time.time += Time.deltaTime;
 			foreach (Behaviour b in Behaviours())
@@ -237,21 +236,12 @@ namespace UnityEngine
 		// the copied tree point at the copies.
 		internal static Object Copy(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object copy = Copy(original, null);
-			Transform t = copy is GameObject ? ((GameObject)copy).transform : ((Component)copy).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return copy;
-		}
-
-		internal static Object Copy(Object original, Transform parent)
-		{
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CopyTree(source, map);
 			root.name += "(Clone)";
-			root.transform.position = source.transform.position;
-			root.transform.rotation = source.transform.rotation;
+			root.transform.position = position;
+			root.transform.rotation = rotation;
 			foreach (var pair in map.ToList())
 				if (pair.Key is Component && !(pair.Key is Transform))
 					CopyFields(pair.Key, pair.Value, map);

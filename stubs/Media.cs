@@ -66,7 +66,6 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public static class Shader
@@ -86,7 +85,6 @@ namespace UnityEngine
 	}
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { public Texture2D(int width, int height) { } }
 	public class Sprite : Object { }
 
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
@@ -177,10 +175,8 @@ namespace UnityEngine
 		static T Get<T>(string key, T defaultValue) { object v; return Values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Values[key] = value; }
 		public static void SetFloat(string key, float value) { Values[key] = value; }
-		public static void SetString(string key, string value) { Values[key] = value; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteAll() { Values.Clear(); }
 		public static IEnumerable<string> keys { get { return Values.Keys.OrderBy(k => k, StringComparer.Ordinal); } }
@@ -204,7 +200,6 @@ namespace UnityEngine
 	{
 		static KeyCode[] keys = new KeyCode[0];
 		public static Touch[] touches { get; private set; } = new Touch[0];
-		public static int touchCount { get { return touches.Length; } }
 
 		// Host entry point: the keys pressed and the touches of the next frame.
 		public static void Set(KeyCode[] pressed, Touch[] current)

@@ -54,7 +54,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public float mass = 1;
-		public bool isKinematic, useGravity = true;
+		public bool isKinematic;
 		public RigidbodyConstraints constraints;
 
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }

@@ -16,7 +16,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke()
 		{
 			foreach (UnityAction a in listeners.ToArray())
@@ -56,6 +55,6 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public float value, minValue, maxValue = 1;
+		public float value, maxValue = 1;
 	}
 }

@@ -5,10 +5,7 @@ using Xunit;
 
 public class EnemyTests
 {
-	static string Clip(Component c)
-	{
-		return new[] { "Walking", "Run", "Fire_squat", "IDLE", "Daying_on_belt", "maleWalk", "maleIdle", "maleDeath03" }.FirstOrDefault(c.GetComponent<Animation>().IsPlaying);
-	}
+	static string Clip(Component c) { return Game.Clip(c.GetComponent<Animation>()); }
 
 	[Fact]
 	public void EnemyPatrolsToAnotherWaypointEveryTenSeconds()

@@ -290,6 +290,7 @@ public class PlayerTests
 		Assert.Equal(80, pc.Health);
 		Assert.Equal(80, pc.hpBar.value);
 		Assert.True(pc.PAnimator.GetCurrentAnimatorStateInfo(0).IsTag("Hit"));
+		Assert.Equal(1, pc.PAnimator.GetInteger("HitSide"));
 		pc.ReceiveDamage(hit);
 		Assert.Equal(80, pc.Health);
 		Play.Run("wait 1.5");
