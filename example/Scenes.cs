@@ -50,11 +50,9 @@ public static class Scenes
 		return b;
 	}
 
-	static Text NewText(string name, Component parent, string text = "")
+	static Text NewText(string name, Component parent)
 	{
-		Text t = Add<Text>(name, parent.transform);
-		t.text = text;
-		return t;
+		return Add<Text>(name, parent.transform);
 	}
 
 	static void Box(GameObject g, Vector3 size, Vector3 center = default(Vector3))

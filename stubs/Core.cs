@@ -73,12 +73,15 @@ namespace UnityEngine
 		{
 			if (value == active)
 				return;
-			List<GameObject> tree = transform.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => g.activeInHierarchy == active).ToList();
+			// Only the objects whose activeInHierarchy changes get OnEnable or OnDisable.
+			List<GameObject> tree = transform.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList();
+			List<bool> before = tree.Select(g => g.activeInHierarchy).ToList();
 			active = value;
-			foreach (GameObject g in tree)
-				foreach (Behaviour b in g.components.OfType<Behaviour>().ToList())
-					if (b.enabled)
-						b.ActiveChanged(value);
+			for (int i = 0; i < tree.Count; i++)
+				if (tree[i].activeInHierarchy != before[i])
+					foreach (Behaviour b in tree[i].components.OfType<Behaviour>().ToList())
+						if (b.enabled)
+							b.ActiveChanged(value);
 		}
 
 		public Component AddComponent(Type type)
@@ -90,7 +93,7 @@ namespace UnityEngine
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
-		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
 
 		public static GameObject Find(string name) { return EngineHost.Active().FirstOrDefault(g => g.name == name); }
 		public static GameObject FindGameObjectWithTag(string tag) { return EngineHost.Active().FirstOrDefault(g => g.tag == tag); }
@@ -115,7 +118,7 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
 
 		// Calls the method on every script of this object and of each parent.
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
@@ -278,7 +281,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> found = new List<T>();
