@@ -188,7 +188,7 @@ public static class Scenes
 		Obj("Inventory").AddComponent<TPSA_PlayerInventory>();
 		Obj("AudioEnv").AddComponent<AudioSource>();
 		Obj("Covers");
-		TPSA_PlayerController pc = Player(gm);
+		Player(gm);
 
 		// Each level: the player's start and its enemies, on one shared layout.
 		GameObject levels = Obj("Levels");
@@ -313,7 +313,7 @@ public static class Scenes
 		pick.ShowPickupMessage = true;
 	}
 
-	static TPSA_PlayerController Player(GameManager gm)
+	static void Player(GameManager gm)
 	{
 		GameObject player = Obj("Player");
 		player.tag = "Player";
@@ -447,6 +447,5 @@ public static class Scenes
 				w.PhysicsFireObjectPosition = w.MuzzleFlashPosition;
 			}
 		}
-		return pc;
 	}
 }
