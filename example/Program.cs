@@ -152,11 +152,16 @@ public static class Game
 
 	static bool Number(string s, out float v) { return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v); }
 
-	// Active objects of that name that are on screen: under no canvas or an enabled one.
+	// An active object is on screen under no canvas or an enabled one.
+	static bool OnScreen(GameObject g)
+	{
+		Canvas c = g.transform.GetComponentInParent<Canvas>();
+		return c == null || c.enabled;
+	}
+
 	static IEnumerable<GameObject> Shown(string name)
 	{
-		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-			.Where(g => g.name == name && (g.transform.GetComponentInParent<Canvas>() == null || g.transform.GetComponentInParent<Canvas>().enabled));
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name && OnScreen(g));
 	}
 
 	// Stands for walking there: in front of a solid object (on its forward side) facing it, or
@@ -201,7 +206,7 @@ public static class Game
 		s.AppendLine("Scene: " + SceneManager.GetActiveScene().name);
 		s.AppendLine("Canvases: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.enabled).Select(c => c.name)));
 		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
-			if (t.enabled && Shown(t.name).Contains(t.gameObject))
+			if (t.enabled && OnScreen(t.gameObject))
 				s.AppendLine("  " + t.name + ": " + t.text);
 		TPSA_PlayerController pc = UnityEngine.Object.FindObjectOfType<TPSA_PlayerController>();
 		if (pc != null)
