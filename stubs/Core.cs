@@ -44,7 +44,7 @@ namespace UnityEngine
 	public class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool keptOnLoad, prefab;
+		internal bool keptOnLoad;
 		bool active = true;
 		public string tag = "Untagged";
 		public int layer;

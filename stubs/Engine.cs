@@ -35,10 +35,7 @@ namespace UnityEngine
 		public static void KeepAsPrefab(GameObject go)
 		{
 			foreach (Transform t in go.transform.GetComponentsInChildren<Transform>(true))
-			{
-				t.gameObject.prefab = true;
 				objects.Remove(t.gameObject);
-			}
 		}
 
 		// Ends the running game: every object goes, time and input start over.
@@ -146,7 +143,7 @@ namespace UnityEngine
 		}
 
 		internal static List<GameObject> Active() { return objects.Where(g => !g.destroyed && g.activeInHierarchy).ToList(); }
-		static List<Behaviour> Behaviours() { return Active().SelectMany(g => g.components).OfType<Behaviour>().ToList(); }
+		static Behaviour[] Behaviours() { return Object.FindObjectsOfType<Behaviour>(); }
 
 		static void Send(string message)
 		{

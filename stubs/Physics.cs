@@ -102,7 +102,7 @@ namespace UnityEngine
 
 		static IEnumerable<Collider> Solid(int mask)
 		{
-			return EngineHost.Active().SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled && !c.isTrigger && (mask & 1 << c.gameObject.layer) != 0);
+			return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && !c.isTrigger && (mask & 1 << c.gameObject.layer) != 0);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity); }
@@ -168,7 +168,7 @@ namespace UnityEngine
 		// OnTriggerStay while they overlap and OnTriggerExit when they part, on both objects.
 		internal static void Triggers()
 		{
-			List<Collider> all = EngineHost.Active().SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled).ToList();
+			List<Collider> all = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
