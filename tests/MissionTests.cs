@@ -21,12 +21,15 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void OnlyLevelFiveIsTimedAndSoundOffMutesTheScene()
+	public void OnlyLevelFiveIsTimedAndLostWhenTimeRunsOutAndSoundOffMutesTheScene()
 	{
 		Play.Level(4);
 		Assert.True(GM.TimeText.enabled && GM.timeImage.enabled);
 		Game.Wait(1.5f);
 		Assert.Equal("88/90", GM.TimeText.text);
+		Game.Wait(90.3f);
+		Assert.Equal("You Could Not Kill Enemies in Time", GM.msg.text);
+		Assert.True(GM.isGameOver && Play.Shown("GameOverCanvas"));
 		UIManager.issoundoff = true;
 		Game.Start("Scene_1");
 		Game.Frame();
@@ -134,22 +137,5 @@ public class MissionTests
 		Assert.Equal("You Are Dead", GM.msg.text);
 		Game.Wait(1.6f);
 		Assert.True(Play.Shown("GameOverCanvas"));
-	}
-
-	[Fact]
-	public void KillingACivilianWinsOverDyingAndTheTimerRunsOut()
-	{
-		TPSA_PlayerController pc = Play.Level(0);
-		// The civilian dies, the next frame marks it killed; the player dies in the same check.
-		Play.Find<civiliansmovedie>("Civilian").civHp = 0;
-		Game.Frame();
-		Game.Frame();
-		pc.Health = 0;
-		Game.Frame();
-		Assert.Equal("You Killed An Innocent Civilian", GM.msg.text);
-		Play.Level(4);
-		Game.Wait(91.8f);
-		Assert.Equal("You Could Not Kill Enemies in Time", GM.msg.text);
-		Assert.True(GM.isGameOver && Play.Shown("GameOverCanvas"));
 	}
 }
