@@ -234,6 +234,7 @@ public static class Scenes
 		GameObject crate = Solid("Crate", new Vector3(10, 0, 14), new Vector3(1.2f, 2.4f, 1.2f));
 		TPSA_PushObject push = crate.AddComponent<TPSA_PushObject>();
 		push.ParentRigidbody = crate.AddComponent<Rigidbody>();
+		push.ParentRigidbody.drag = 3;
 		push.LeftHandPosition = Obj("LeftHandle", crate.transform, new Vector3(-0.3f, 0.6f, 0.5f)).transform;
 		push.RightHandPosition = Obj("RightHandle", crate.transform, new Vector3(0.3f, 0.6f, 0.5f)).transform;
 
@@ -324,6 +325,10 @@ public static class Scenes
 		capsule.radius = 0.3f;
 		capsule.height = 2.2f;
 		Animator animator = player.AddComponent<Animator>();
+		// The locomotion clips walk the player: 1.5 units a second per unit of speed.
+		animator.applyRootMotion = true;
+		animator.AddMotion("VerticalSpeed", new Vector3(0, 0, 1.5f));
+		animator.AddMotion("HorizontalSpeed", new Vector3(1.5f, 0, 0));
 		foreach (string pick in new[] { "PickDown", "PickMiddle", "PickUp" })
 			animator.AddState(pick, 0, "PickObject");
 		foreach (string jump in new[] { "JumpOver", "StepUp", "JumpWall" })
@@ -404,7 +409,10 @@ public static class Scenes
 		wc.ScopeTexture = new Texture { name = "Scope" };
 		wc.Weapons = new TPSA_WeaponConfig[10];
 		GameObject flash = Prefab(Obj("MuzzleFlash")), shell = Prefab(Obj("Shell"));
-		shell.AddComponent<Rigidbody>();
+		// Shells land and slide to a stop; shots pass through them.
+		shell.AddComponent<Rigidbody>().drag = 3;
+		Box(shell, new Vector3(0.02f, 0.02f, 0.05f));
+		shell.layer = 2;
 		wc.Weapons[0] = new TPSA_WeaponConfig { WeaponId = 0, BulletType = TPSA_BulletType.Type.Melee };
 		string[] names = { "Pistol", "Rifle", "Shotgun", "Sniper", "Smg", "MachineGun", "Knife", "Grenade", "RocketLauncher" };
 		for (int i = 1; i < 10; i++)

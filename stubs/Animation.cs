@@ -1,6 +1,7 @@
 // Stand-in for Unity's Animator and legacy Animation. The host gives an Animator its states as the
 // controller asset would (a bool parameter, a layer and a tag each); a state is entered from the
 // layer's default state when its bool is true, plays for 1 s, then is in transition for 0.25 s.
+// With applyRootMotion on, the locomotion the host gives per float parameter walks the object.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -31,11 +32,15 @@ namespace UnityEngine
 		Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
 		Dictionary<AvatarIKGoal, Quaternion> ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
+		Dictionary<string, Vector3> motions = new Dictionary<string, Vector3>();
+		public bool applyRootMotion;
 		public float lookAtWeight;
 		public Vector3 lookAtPosition;
 
 		// Host entry point: one state of the controller.
 		public void AddState(string parameter, int layer, string tag) { states.Add(new State { parameter = parameter, layer = layer, tag = tag }); }
+		// Host entry point: the clips' motion per unit of a float parameter, along the object's own axes.
+		public void AddMotion(string parameter, Vector3 velocity) { motions[parameter] = velocity; }
 
 		// FNV-1a, so every name has a fixed hash and the default state's tag is 0.
 		public static int StringToHash(string name)
@@ -91,6 +96,13 @@ namespace UnityEngine
 						current[layer] = null;
 				}
 			}
+			if (!applyRootMotion)
+				return;
+			Vector3 motion = transform.rotation * motions.Aggregate(Vector3.zero, (sum, m) => sum + m.Value * GetFloat(m.Key));
+			transform.position += motion * deltaTime;
+			Rigidbody body = GetComponent<Rigidbody>();
+			if (body != null)
+				body.velocity = motion;
 		}
 	}
 

@@ -75,6 +75,7 @@ namespace UnityEngine
 			for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
 			{
 				Send("FixedUpdate");
+				Physics.Bodies();
 				Physics.Triggers();
 			}
 			Send("Update");

@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics: colliders as axis-aligned boxes scaled by lossyScale, raycasts,
-// overlap checks and trigger messages. There are no dynamics: forces change a Rigidbody's velocity
-// and nothing moves bodies.
+// overlap checks, trigger messages and plain dynamics: non-kinematic bodies fall, slow by their drag
+// and stop against solid colliders, with no rotation, bounce or forces between bodies.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -53,8 +53,8 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1;
-		public bool isKinematic;
+		public float mass = 1, drag;
+		public bool isKinematic, useGravity = true;
 		public RigidbodyConstraints constraints;
 
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
@@ -98,7 +98,9 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
+		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+		static HashSet<KeyValuePair<Collider, Collider>> contacts = new HashSet<KeyValuePair<Collider, Collider>>();
 
 		static IEnumerable<Collider> Solid(int mask)
 		{
@@ -181,14 +183,64 @@ namespace UnityEngine
 			touching = now;
 		}
 
-		static void Send(KeyValuePair<Collider, Collider> p, string message)
+		// Each fixed step after FixedUpdate: a non-kinematic body gains gravity, slows by its drag and
+		// moves one axis at a time. An axis move into a solid collider it does not already overlap is
+		// not made and that axis's velocity stops; the first such stop sends OnCollisionEnter to both
+		// objects, again only once they have parted.
+		internal static void Bodies()
 		{
-			foreach (Component c in p.Key.gameObject.components.ToList())
-				EngineHost.Call(c, message, p.Value);
-			foreach (Component c in p.Value.gameObject.components.ToList())
-				EngineHost.Call(c, message, p.Key);
+			float dt = Time.fixedDeltaTime;
+			List<Collider> solid = Solid(~0).ToList();
+			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			foreach (Rigidbody r in Object.FindObjectsOfType<Rigidbody>().Where(r => !r.isKinematic))
+			{
+				if (r.useGravity)
+					r.velocity += gravity * dt;
+				r.velocity *= System.Math.Max(0, 1 - r.drag * dt);
+				List<Collider> own = solid.Where(c => c.attachedRigidbody == r).ToList();
+				for (int axis = 0; axis < 3; axis++)
+				{
+					Vector3 step = Vector3.zero;
+					step[axis] = r.velocity[axis] * dt;
+					var stop = own.SelectMany(o => solid.Where(c => c.attachedRigidbody != r && !Overlap(o.bounds, c.bounds, Vector3.zero) && Overlap(o.bounds, c.bounds, step))
+						.Select(c => new KeyValuePair<Collider, Collider>(o, c))).FirstOrDefault();
+					if (stop.Key == null)
+					{
+						r.transform.position += step;
+						continue;
+					}
+					Vector3 v = r.velocity;
+					v[axis] = 0;
+					r.velocity = v;
+					if (now.Add(stop) && !contacts.Contains(stop))
+						Send(stop, "OnCollisionEnter", true);
+				}
+			}
+			foreach (var p in contacts)
+				if (p.Key && p.Value && p.Key.bounds.Intersects(p.Value.bounds))
+					now.Add(p);
+			contacts = now;
 		}
 
-		internal static void Reset() { touching.Clear(); }
+		// Faces that only touch do not overlap.
+		static bool Overlap(Bounds a, Bounds b, Vector3 move)
+		{
+			Vector3 lo = a.min + move, hi = a.max + move;
+			return lo.x < b.max.x && hi.x > b.min.x && lo.y < b.max.y && hi.y > b.min.y && lo.z < b.max.z && hi.z > b.min.z;
+		}
+
+		static void Send(KeyValuePair<Collider, Collider> p, string message, bool collision = false)
+		{
+			foreach (Component c in p.Key.gameObject.components.ToList())
+				EngineHost.Call(c, message, collision ? new Collision { collider = p.Value } : (object)p.Value);
+			foreach (Component c in p.Value.gameObject.components.ToList())
+				EngineHost.Call(c, message, collision ? new Collision { collider = p.Key } : (object)p.Key);
+		}
+
+		internal static void Reset()
+		{
+			touching.Clear();
+			contacts.Clear();
+		}
 	}
 }

@@ -122,20 +122,24 @@ public class MoveTests
 	}
 
 	[Fact]
-	public void WalkingIntoTheCratePushesItWithTheHandsOnItsHandles()
+	public void WalkingIntoTheCratePushesItUntilTheStickIsReleased()
 	{
 		TPSA_PlayerController pc = Play.Level(0);
-		GameObject crate = GameObject.Find("Crate");
+		Transform crate = GameObject.Find("Crate").transform;
+		float start = crate.position.z;
 		Play.Run("goto Crate", "stick 0 2", "wait 0.5");
 		Assert.True(pc.IsPushing && pc.PAnimator.GetBool("Push"));
-		Assert.Equal(-crate.transform.forward, pc.transform.forward);
-		Assert.Equal(crate.transform.Find("LeftHandle").position, pc.PAnimator.GetIKPosition(AvatarIKGoal.LeftHand));
-		Assert.Equal(crate.transform.Find("RightHandle").position, pc.PAnimator.GetIKPosition(AvatarIKGoal.RightHand));
-		pc.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0.5f);
-		Play.Run("wait 0.1");
-		Assert.Equal(new Vector3(0, 0, 0.5f), crate.GetComponent<Rigidbody>().velocity);
-		Play.Run("stick 0 0", "wait 1");
+		Assert.Equal(-crate.forward, pc.transform.forward);
+		Play.Run("wait 2");
+		Assert.True(pc.IsPushing);
+		Assert.Equal(crate.Find("LeftHandle").position, pc.PAnimator.GetIKPosition(AvatarIKGoal.LeftHand));
+		Assert.Equal(crate.Find("RightHandle").position, pc.PAnimator.GetIKPosition(AvatarIKGoal.RightHand));
+		float pushed = crate.position.z;
+		Assert.InRange(pushed - start, 1, 2.5f);
+		Play.Run("stick 0 0", "wait 2");
 		Assert.False(pc.IsPushing);
+		Assert.InRange(crate.position.z - pushed, 0, 0.5f);
+		Assert.Equal(0, crate.GetComponent<Rigidbody>().velocity.magnitude, 2);
 	}
 
 	[Fact]

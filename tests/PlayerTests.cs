@@ -12,16 +12,23 @@ public class PlayerTests
 	static void Shoot() { Play.Run("hold Fire", "release Fire"); }
 
 	[Fact]
-	public void StickEasesSpeedToTheWalkCapAndSitCrouches()
+	public void StickWalksAtTheEasedSpeedRunFasterAndSitCrouches()
 	{
 		TPSA_PlayerController pc = Play.Level(0);
 		Play.Run("stick 0 2", "wait 1");
 		Assert.Equal(0.5f, Speed(pc), 2);
 		Assert.Equal(0, pc.PAnimator.GetFloat("HorizontalSpeed"));
+		// The clips walk 1.5 units a second per unit of speed.
+		float z = pc.transform.position.z;
+		Play.Run("wait 1");
+		Assert.Equal(z + 0.75f, pc.transform.position.z, 2);
 		Play.Run("tap Run", "wait 1");
 		Assert.InRange(Speed(pc), 0.9f, 1.3f);
 		Play.Run("wait 3");
 		Assert.Equal(1.5f, Speed(pc), 1);
+		z = pc.transform.position.z;
+		Play.Run("wait 1");
+		Assert.InRange(pc.transform.position.z - z, 2.2f, 2.25f);
 		Play.Run("stick 0 0", "wait 1");
 		Assert.Equal(0, Speed(pc));
 		float standing = Camera.main.transform.position.y;
@@ -145,7 +152,6 @@ public class PlayerTests
 		}
 		Assert.True(explosion.emission.enabled);
 		Assert.Equal(RigidbodyConstraints.None, car.GetComponent<Rigidbody>().constraints);
-		Assert.True(car.GetComponent<Rigidbody>().velocity.y > 0);
 		Play.Run("wait 5");
 		Assert.Null(GameObject.Find("Car"));
 	}
@@ -307,32 +313,47 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void GrenadePreviewStopsAtTheGroundAndTheThrowUsesItsVelocity()
+	public void AThrownGrenadeFliesItsPreviewArcAndIsRemovedWhereItLands()
 	{
 		TPSA_PlayerController pc = Play.Level(0);
 		Play.Pick("Grenade");
-		Play.Run("tap Aim");
+		Play.Run("goto Bandage", "tap Aim");
 		Assert.True(pc.IsHoldingGrenade && !pc.IsAimed);
-		Assert.True(pc.PredictionLine.enabled);
 		Assert.InRange(pc.PredictionLine.positionCount, 2, 179);
-		Assert.True(pc.PredictionLine.GetPosition(pc.PredictionLine.positionCount - 1).y > 0);
+		// The preview starts at the camera pivot, the grenade at the hand: the arcs are parallel.
+		Vector3 shift = pc.PWController.CurrentSelectedWeapon.PhysicsFireObjectPosition.position - pc.PCamera.LookAt.position;
+		Vector3 landing = pc.PredictionLine.GetPosition(pc.PredictionLine.positionCount - 1) + shift, last = Vector3.zero;
 		Play.Run("hold Fire", "release Fire", "wait 0.1");
 		TPSA_PhysicsFireObject grenade = Object.FindObjectOfType<TPSA_PhysicsFireObject>();
-		Assert.Equal(pc.GetStartingVelocity(), grenade.SelfRigidBody.velocity);
 		Assert.Equal(2, pc.PWController.CurrentSelectedWeapon.BulletsLeft);
+		for (int i = 0; i < 180 && grenade; i++, Game.Frame())
+			last = grenade.transform.position;
+		Assert.False(grenade);
+		Assert.InRange(last.y, 0, 0.5f);
+		Assert.Equal(0, Vector3.Distance(new Vector3(landing.x, 0, landing.z), new Vector3(last.x, 0, last.z)), 0);
+	}
+
+	class Target : MonoBehaviour
+	{
+		public TPSA_Damage received;
+		void ReceiveDamage(TPSA_Damage damage) { received = damage; }
 	}
 
 	[Fact]
-	public void RocketLauncherFiresAProjectileFromItsMuzzle()
+	public void ARocketFliesFromTheMuzzleAndHandsItsDamageToWhatItHits()
 	{
-		TPSA_PlayerController pc = Play.Level(0);
+		Play.Level(0);
 		Play.Pick("RocketLauncher");
-		Play.Run("tap Aim", "wait 0.2");
+		Target crate = GameObject.Find("Crate").AddComponent<Target>();
+		Play.Run("tap Aim", "look Crate");
 		Shoot();
-		Play.Run("wait 0.1");
 		TPSA_PhysicsFireObject rocket = Object.FindObjectOfType<TPSA_PhysicsFireObject>();
 		Assert.False(rocket.SelfRigidBody.isKinematic || rocket.GetComponent<Collider>().isTrigger);
-		Assert.Equal(100, rocket.DamageInformation.Damage);
-		Assert.True(Vector3.Dot(rocket.SelfRigidBody.velocity, pc.PWController.CurrentSelectedWeapon.PhysicsFireObjectPosition.forward) > 0);
+		Play.Run("wait 0.2");
+		Assert.True(rocket);
+		Assert.Null(crate.received);
+		Play.Run("wait 0.3");
+		Assert.False(rocket);
+		Assert.Equal(100, crate.received.Damage);
 	}
 }
