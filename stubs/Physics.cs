@@ -202,7 +202,7 @@ namespace UnityEngine
 				{
 					Vector3 step = Vector3.zero;
 					step[axis] = r.velocity[axis] * dt;
-					var stop = own.SelectMany(o => solid.Where(c => c.attachedRigidbody != r && !Overlap(o.bounds, c.bounds, Vector3.zero) && Overlap(o.bounds, c.bounds, step))
+					var stop = own.SelectMany(o => solid.Where(c => !own.Contains(c) && !Overlap(o.bounds, c.bounds, Vector3.zero) && Overlap(o.bounds, c.bounds, step))
 						.Select(c => new KeyValuePair<Collider, Collider>(o, c))).FirstOrDefault();
 					if (stop.Key == null)
 					{
