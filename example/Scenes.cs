@@ -285,6 +285,8 @@ public static class Scenes
 		enemy.tag = "Enemy";
 		enemy.AddComponent<Animation>();
 		Body(enemy);
+		// The hit sound is the clip of the enemy's own audio source.
+		enemy.AddComponent<AudioSource>().clip = Clip("HitBody");
 		enemy.AddComponent<DamageManager>();
 		EnemyAI ai = enemy.AddComponent<EnemyAI>();
 		ai.bleedEffect = bleed;

@@ -34,7 +34,7 @@ public class DamageManager : MonoBehaviour {
 
 	void Start () 
 	{
-		hitsound = GetComponent<AudioClip> ();
+		hitsound = GetComponent<AudioSource> ().clip;
 		enemyfiringSFX = GameObject.Find ("Covers");//for firing sounds
 		isDead = false;
 		_anim = GetComponent<Animation> ();

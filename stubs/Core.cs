@@ -91,7 +91,13 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
+		public T GetComponent<T>()
+		{
+			// As in the engine, only a component or an interface can be looked up.
+			if (!typeof(T).IsInterface && !typeof(Component).IsAssignableFrom(typeof(T)))
+				throw new ArgumentException(typeof(T).Name + " is neither a Component nor an interface.");
+			return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+		}
 		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
 
 		public static GameObject Find(string name) { return EngineHost.Active().FirstOrDefault(g => g.name == name); }
