@@ -8,9 +8,8 @@ public class RotateAorrow : MonoBehaviour {
 	void Update ()
 	{
 		Vector3 vector3 = new Vector3 (transform.position.x,transform.position.y, transform.position.z);
-		// At count 30 the first branch runs, so the rise lasts 31 frames and the fall 29, giving a
-		// slight upward drift each cycle.
-		if (count <= 30) {
+		// The rise lasts 30 frames and the fall 30, so the object comes back to where it started.
+		if (count < 30) {
 			vector3.y += 0.025f;
 			count += 1;
 		} else if (count >= 30) {

@@ -4,21 +4,21 @@ using Xunit;
 public class PartsTests
 {
 	[Fact]
-	public void ArrowOverTheGunShopRisesThirtyOneFramesAndFallsTwentyNine()
+	public void ArrowOverTheGunShopRisesThirtyFramesAndFallsBackInThirty()
 	{
 		PlayerPrefs.DeleteAll();
 		Game.Start("Scene_1");
 		// The scene's first frame has moved it once.
 		Transform arrow = GameObject.Find("Arrow").transform;
 		float start = arrow.position.y - 0.025f;
-		for (int i = 1; i < 31; i++)
+		for (int i = 1; i < 30; i++)
 			Game.Frame();
-		Assert.Equal(start + 31 * 0.025f, arrow.position.y, 3);
-		for (int i = 0; i < 29; i++)
+		Assert.Equal(start + 30 * 0.025f, arrow.position.y, 3);
+		for (int i = 0; i < 30; i++)
 			Game.Frame();
-		Assert.Equal(start + 2 * 0.025f, arrow.position.y, 3);
+		Assert.Equal(start, arrow.position.y, 3);
 		Game.Frame();
-		Assert.Equal(start + 3 * 0.025f, arrow.position.y, 3);
+		Assert.Equal(start + 0.025f, arrow.position.y, 3);
 	}
 
 	[Fact]
