@@ -1030,9 +1030,8 @@ public class TPSA_PlayerController : MonoBehaviour
 		if(Physics.Raycast(pDown, PTransform.forward, out coverHit, 0.5f))
 		{
 			
-			// This reuses coverHit. When the middle ray misses, the feet hit stays, so the normal
-			// used for facing is still valid.
-			if(!Physics.Raycast(pMiddle, PTransform.forward, out coverHit, 0.5f))
+			// The middle ray keeps no hit, so the feet hit's normal is used for facing.
+			if(!Physics.Raycast(pMiddle, PTransform.forward, 0.5f))
 			{
 				this.IsCrouched = true;
 			}
@@ -1170,13 +1169,13 @@ public class TPSA_PlayerController : MonoBehaviour
 		}
 		
 		this.setPlayerPoints();		
-		if(Physics.Raycast(pMiddle, PTransform.forward, out coverHit, 1.7f) )
+		if(Physics.Raycast(pMiddle, PTransform.forward, out hitCenter, 1.7f) )
 		{
 			
 				Debug.DrawRay(pMiddle, PTransform.forward, Color.yellow);
 			
 				/* Upper side */			
-			float dist = Vector3.Distance(PTransform.position, coverHit.point);
+			float dist = Vector3.Distance(PTransform.position, hitCenter.point);
 			
 			// Draws the player toward the cover when the wall at mid height is further than about
 			// 2.9 units away, so they stay against it.
@@ -1691,7 +1690,7 @@ public class TPSA_PlayerController : MonoBehaviour
 				jumpType = jumpName;				
 						
 				
-				bool hasMiddle = Physics.Raycast(middle, PTransform.forward, out hit, rayDistance);
+				bool hasMiddle = Physics.Raycast(middle, PTransform.forward, rayDistance);
 				
 				// JumpOver and StepUp need the mid-height ray to be clear, so the obstacle is
 				// below chest height.
@@ -1710,7 +1709,7 @@ public class TPSA_PlayerController : MonoBehaviour
 					return true;						
 				}
 				
-				bool hasTop = Physics.Raycast(top, PTransform.forward, out hit, rayDistance);
+				bool hasTop = Physics.Raycast(top, PTransform.forward, rayDistance);
 				
 				// JumpWall needs a wall at mid height but a clear top, so the wall is climbable
 				// and not a full-height barrier.

@@ -9,11 +9,13 @@ public class MoveTests
 	public void CoverTurnsToTheLowWallCrouchedAndSReleasesIt()
 	{
 		TPSA_PlayerController pc = Play.Level(0);
+		// Turned round, so the player takes cover at its back, facing -z.
+		GameObject.Find("CoverWall").transform.rotation = Quaternion.identity;
 		Play.Run("goto CoverWall");
-		pc.transform.forward = new Vector3(0.3f, 0, 1);
+		pc.transform.forward = new Vector3(0.3f, 0, -1);
 		Play.Run("key X");
 		Assert.True(pc.IsInCover && pc.IsCrouched);
-		Assert.Equal(Vector3.forward, pc.transform.forward);
+		Assert.True(Vector3.Dot(pc.transform.forward, Vector3.back) > 0.999f);
 		Assert.True(In(pc, "StartCover"));
 		Play.Run("wait 1.5");
 		Assert.True(In(pc, "Cover"));
@@ -40,15 +42,17 @@ public class MoveTests
 	{
 		TPSA_PlayerController pc = Play.Level(0);
 		Play.Pick("GunShop");
+		GameObject.Find("CoverWall").transform.rotation = Quaternion.identity;
 		Play.Run("goto CoverWall", "key X", "wait 1.5");
 		Vector3 spot = pc.transform.position;
 		Play.Run("tap Aim", "wait 0.5");
 		Assert.True(pc.IsAimedInCover && pc.IsAimed && !pc.IsCrouched);
-		pc.transform.position += new Vector3(0.5f, 0, -0.3f);
+		pc.transform.position += new Vector3(0.5f, 0, 0.3f);
 		Play.Run("tap Aim", "wait 0.5");
 		Assert.False(pc.IsAimedInCover);
 		Assert.True(pc.IsCrouched && pc.IsInCover);
 		Assert.Equal(spot, pc.transform.position);
+		Assert.True(Vector3.Dot(pc.transform.forward, Vector3.back) > 0.999f);
 	}
 
 	[Theory]
@@ -58,8 +62,11 @@ public class MoveTests
 	public void VaultLiftsTowardItsHeightEarlyAndShrinksTheColliderUntilSixtyPercent(string obstacle, float height)
 	{
 		TPSA_PlayerController pc = Play.Level(0);
+		// Turned round, so the player vaults it from its back, facing -z.
+		GameObject.Find(obstacle).transform.rotation = Quaternion.identity;
 		Play.Run("goto " + obstacle, "key E");
 		Assert.True(pc.PAnimator.GetBool(obstacle));
+		Assert.True(Vector3.Dot(pc.transform.forward, Vector3.back) > 0.999f);
 		Play.Run("wait 0.05");
 		Assert.True(In(pc, "Jump") && !pc.PAnimator.GetBool(obstacle));
 		Assert.Equal(0.15f, pc.PCollider.height);
