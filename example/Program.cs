@@ -168,7 +168,6 @@ public static class Game
 	// onto the place itself.
 	static string GoTo(string name)
 	{
-		// Found by its controller: aiming at a tagged object lends the player that tag for a frame.
 		GameObject target = GameObject.Find(name);
 		TPSA_PlayerController pc = UnityEngine.Object.FindObjectOfType<TPSA_PlayerController>();
 		if (target == null || pc == null)

@@ -682,7 +682,6 @@ public class TPSA_WeaponController : MonoBehaviour
                         // Untagged hits leave DistanceToTarget at its previous value.
                         if (_hit.collider.tag != "Untagged")
                         {
-                            tag = _hit.collider.tag;
                             _hasObject = true;
                             this.DistanceToTarget = Vector3.Distance(_hit.point, PController.AimController.Character.position);
                         }
@@ -757,8 +756,9 @@ public class TPSA_WeaponController : MonoBehaviour
 
                 
                 // Enemy and civilian damage is applied only while the first object tagged "Enemy"
-                // still reports isDead false.
-                if (GameObject.FindGameObjectWithTag("Enemy").GetComponent<DamageManager>().isDead == false)
+                // still reports isDead false, or when no enemy is left.
+                GameObject _firstEnemy = GameObject.FindGameObjectWithTag("Enemy");
+                if (_firstEnemy == null || _firstEnemy.GetComponent<DamageManager>().isDead == false)
                 {
                     if (_hit.collider.tag == "Enemy")
                     {

@@ -126,12 +126,20 @@ public class PlayerTests
 		DamageManager enemy = Play.Find<DamageManager>("Enemy1");
 		civiliansmovedie civilian = Play.Find<civiliansmovedie>("Civilian");
 		Game.TurnTo(enemy.GetComponent<Collider>().bounds.center);
+		// Aiming at a tagged object leaves the player's own tag alone.
+		Assert.Equal("Player", pc.tag);
 		Shoot();
 		Assert.Equal(75, enemy.hp);
 		Game.TurnTo(civilian.GetComponent<Collider>().bounds.center);
 		Shoot();
 		Assert.Equal(75, civilian.civHp);
 		Assert.Equal(28, pc.PWController.CurrentSelectedWeapon.BulletsLeft);
+		// With no enemy left, shots still hit.
+		foreach (GameObject e in GameObject.FindGameObjectsWithTag("Enemy"))
+			Object.Destroy(e);
+		Play.Run("wait 0.2");
+		Shoot();
+		Assert.Equal(50, civilian.civHp);
 	}
 
 	[Fact]
