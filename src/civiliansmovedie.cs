@@ -35,19 +35,22 @@ public class civiliansmovedie : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Every delayTimer seconds (10 by default), the civilian picks a new waypoint and turns
-        // toward it.
+        // Every delayTimer seconds (10 by default), the living civilian picks a new waypoint and
+        // turns toward it.
         timer -= Time.deltaTime;
-        if (timer <= 0)
+        if (timer <= 0 && isDead == false)
         {
              SpawnPoints();
              myTransform.LookAt(spawnPoints[spawnIndex]);
              timer = delayTimer;
         }
-        Move();
-      if(spawnPoints[spawnIndex] == null)
+      if(spawnPoints[spawnIndex] == null && isDead == false)
         {
             StandIdle();
+        }
+        else
+        {
+            Move();
         }
         
         if (civHp <= 0)

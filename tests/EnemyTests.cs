@@ -127,6 +127,13 @@ public class EnemyTests
 		Assert.Equal(19, civilian.transform.position.z, 0);
 		Play.Run("wait 9.1");
 		Assert.Equal(1, civilian.lastPos);
+		// A missing waypoint leaves it standing idle.
+		Object.Destroy(civilian.spawnPoints[1].gameObject);
+		Play.Run("wait 0.1");
+		Vector3 idle = civilian.transform.position;
+		Play.Run("wait 0.5");
+		Assert.Equal("maleIdle", Clip(civilian));
+		Assert.Equal(idle, civilian.transform.position);
 		civilian.civHp = 0;
 		Game.Frame();
 		Assert.Equal("maleDeath03", Clip(civilian));
