@@ -118,6 +118,13 @@ public class EnemyAI : MonoBehaviour {
 			// branch, which hides the bleed overlay.
 			if (distance > dontComeCloser)
 			{
+				// The player has left this enemy's range, so the overlay it showed goes off once.
+				if (enemyInRange)
+				{
+					enemyInRange = false;
+					bleedEffect.enabled = false;
+				}
+
 				if (!GetComponent<DamageManager>().isDead)
 				{
 					if (DetectPlayer.followPlayer)
@@ -165,9 +172,10 @@ public class EnemyAI : MonoBehaviour {
 			{
 				Shoot ();
 
-				// Set every frame while this enemy is in range. DamageManager hides it again on
-				// death.
+				// Set every frame while this enemy is in range. Leaving the range or DamageManager
+				// on death hides it again.
 				bleedEffect.enabled = true;
+				enemyInRange = true;
 			}
 			else
 			{

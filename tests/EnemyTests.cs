@@ -93,6 +93,13 @@ public class EnemyTests
 		Play.Run("wait 2");
 		Assert.Equal(80, pc.Health);
 		Assert.Equal(stand, enemy.transform.position);
+		// Out of range the overlay goes off; back in range it comes back.
+		pc.transform.position = stand + new Vector3(0, 0, -45);
+		Play.Run("wait 0.1");
+		Assert.False(enemy.bleedEffect.enabled);
+		pc.transform.position = stand + new Vector3(0, 0, -20);
+		Play.Run("wait 0.1");
+		Assert.True(enemy.bleedEffect.enabled);
 		pc.Health = 0;
 		Play.Run("wait 0.5");
 		Assert.Equal("Walking", Clip(enemy));
