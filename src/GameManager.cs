@@ -360,19 +360,23 @@ public class GameManager : MonoBehaviour {
 		showOjectives.SetActive (false);
 		hudCanvas.enabled = true;
 		isPause = false;
+		// A freeze still pending from Pause is dropped.
+		StopAllCoroutines ();
 		Time.timeScale = 1f;
 	}
 	public void Home()
 	{
 		SoundManager.Instance.ButtonClickSound ();
-		// Time is restored before WaitForSeconds, which would otherwise never finish while
-		// timeScale is zero.
+		// A pending freeze is dropped and time is restored before WaitForSeconds, which would
+		// otherwise never finish while timeScale is zero.
+		StopAllCoroutines ();
 		Time.timeScale = 1f;
 		StartCoroutine (WaitForSec ("MainMenu"));
 	}
 	public void Retry()
 	{
 		
+		StopAllCoroutines ();
 		Time.timeScale = 1f;
 		StartCoroutine (WaitForSec ("Scene_1"));
 	}

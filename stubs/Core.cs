@@ -202,6 +202,8 @@ namespace UnityEngine
 			return c;
 		}
 
+		public void StopAllCoroutines() { EngineHost.coroutines.RemoveAll(c => c.owner == this); }
+
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{

@@ -54,7 +54,8 @@ public class MissionTests
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 
 		Play.Level(0);
-		Play.Run("tap Pause", "wait 0.5", "tap Retry", "wait 2");
+		// Retry before the pause's freeze still loads.
+		Play.Run("tap Pause", "tap Retry", "wait 2");
 		Assert.Equal("Scene_1", SceneManager.GetActiveScene().name);
 		Assert.True(Play.Shown("HUD"));
 	}
