@@ -30,8 +30,7 @@ public class UIManager : MonoBehaviour {
     void Update () {
 
 
-        // isQuit keeps Escape from reopening the exit panel. Exit sets it even when the main menu
-        // is hidden, so later Escape presses are ignored until No clears it.
+        // isQuit keeps Escape from reopening the exit panel until No clears it.
         if (Input.GetKeyDown(KeyCode.Escape) && !isQuit) {
             SoundManager.Instance.ButtonClickSound();
             Exit();
@@ -60,8 +59,8 @@ public class UIManager : MonoBehaviour {
         {
             DisableAllCanvases();
             exitMenuCanvas.enabled = true;
-        }
             isQuit = true;
+        }
     }
 
     public void Play() {
