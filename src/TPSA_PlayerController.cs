@@ -1318,9 +1318,9 @@ public class TPSA_PlayerController : MonoBehaviour
 			if (Physics.Raycast(lastPosition, rayDirection, out hit, dist)) 
 			{
 				PredictionLine.SetPosition(i, hit.point);
-				// The vertex count becomes i, which drops the hit point just written at index i.
-				// The line then ends at the last point before the hit.
-				PredictionLine.SetVertexCount(i);
+				// The vertex count keeps the hit point just written at index i, so the line ends
+				// at the hit.
+				PredictionLine.SetVertexCount(i + 1);
 				break;
 			}
 

@@ -329,8 +329,9 @@ public class PlayerTests
 		Assert.True(pc.IsHoldingGrenade && !pc.IsAimed);
 		Assert.InRange(pc.PredictionLine.positionCount, 2, 179);
 		// The preview starts at the camera pivot, the grenade at the hand: the arcs are parallel.
+		// Its point before the one on the ground is the grenade's last step in the air.
 		Vector3 shift = pc.PWController.CurrentSelectedWeapon.PhysicsFireObjectPosition.position - pc.PCamera.LookAt.position;
-		Vector3 landing = pc.PredictionLine.GetPosition(pc.PredictionLine.positionCount - 1) + shift, last = Vector3.zero;
+		Vector3 landing = pc.PredictionLine.GetPosition(pc.PredictionLine.positionCount - 2) + shift, last = Vector3.zero;
 		Play.Run("hold Fire", "release Fire", "wait 0.1");
 		TPSA_PhysicsFireObject grenade = Object.FindObjectOfType<TPSA_PhysicsFireObject>();
 		Assert.Equal(2, pc.PWController.CurrentSelectedWeapon.BulletsLeft);
