@@ -223,7 +223,10 @@ public class EnemyAI : MonoBehaviour {
 
     void Reset() {
 
-		enemyMovement.Move();
+		// EnemyMovement patrols by itself while nobody follows or has sighted the player, so a
+		// second Move here would double the pace.
+		if (DetectPlayer.followPlayer || playerSighted)
+			enemyMovement.Move();
 
     }
 

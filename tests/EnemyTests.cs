@@ -15,7 +15,7 @@ public class EnemyTests
 		Play.Run("wait 1");
 		Assert.Equal("Walking", Clip(enemy));
 		Assert.Equal(1, enemy.moveSpeed);
-		Assert.InRange(enemy.transform.position.z, 50.1f, 54.9f);
+		Assert.Equal(54, enemy.transform.position.z, 1);
 		Play.Run("wait 9.1");
 		Assert.Equal(1, enemy.lastPos);
 		Assert.True(Vector3.Dot(enemy.transform.forward, Vector3.forward) > 0.99f);
