@@ -755,10 +755,9 @@ public class TPSA_WeaponController : MonoBehaviour
                 Vector3 _direction = -(_hit.point - CurrentSelectedWeapon.MuzzleFlashPosition.position).normalized;
 
                 
-                // Enemy and civilian damage is applied only while the first object tagged "Enemy"
-                // still reports isDead false, or when no enemy is left.
-                GameObject _firstEnemy = GameObject.FindGameObjectWithTag("Enemy");
-                if (_firstEnemy == null || _firstEnemy.GetComponent<DamageManager>().isDead == false)
+                // Enemy and civilian damage is applied unless the enemy hit already reports isDead.
+                DamageManager _hitEnemy = _hit.collider.GetComponent<DamageManager>();
+                if (_hitEnemy == null || _hitEnemy.isDead == false)
                 {
                     if (_hit.collider.tag == "Enemy")
                     {

@@ -130,10 +130,16 @@ public class PlayerTests
 		Assert.Equal("Player", pc.tag);
 		Shoot();
 		Assert.Equal(75, enemy.hp);
+		// A dying enemy keeps no other from being hit.
+		enemy.hp = 0;
+		DamageManager other = Play.Find<DamageManager>("Enemy2");
+		Game.TurnTo(other.GetComponent<Collider>().bounds.center);
+		Shoot();
+		Assert.Equal(75, other.hp);
 		Game.TurnTo(civilian.GetComponent<Collider>().bounds.center);
 		Shoot();
 		Assert.Equal(75, civilian.civHp);
-		Assert.Equal(28, pc.PWController.CurrentSelectedWeapon.BulletsLeft);
+		Assert.Equal(27, pc.PWController.CurrentSelectedWeapon.BulletsLeft);
 		// With no enemy left, shots still hit.
 		foreach (GameObject e in GameObject.FindGameObjectsWithTag("Enemy"))
 			Object.Destroy(e);
