@@ -7,6 +7,17 @@ public class EnemyTests
 {
 	static string Clip(Component c) { return Game.Clip(c.GetComponent<Animation>()); }
 
+	// A missing waypoint leaves the walker standing still in its idle clip.
+	static void StandsIdleWithout(Transform waypoint, Component walker, string idleClip)
+	{
+		Object.Destroy(waypoint.gameObject);
+		Play.Run("wait 0.1");
+		Vector3 idle = walker.transform.position;
+		Play.Run("wait 1");
+		Assert.Equal(idleClip, Clip(walker));
+		Assert.Equal(idle, walker.transform.position);
+	}
+
 	[Fact]
 	public void EnemyPatrolsToAnotherWaypointEveryTenSeconds()
 	{
@@ -21,12 +32,7 @@ public class EnemyTests
 		Assert.True(Vector3.Dot(enemy.transform.forward, Vector3.forward) > 0.99f);
 		Play.Run("wait 10");
 		Assert.Equal(0, enemy.lastPos);
-		Object.Destroy(enemy.spawnPoints[0].gameObject);
-		Play.Run("wait 0.1");
-		Vector3 idle = enemy.transform.position;
-		Play.Run("wait 1");
-		Assert.Equal("IDLE", Clip(enemy));
-		Assert.Equal(idle, enemy.transform.position);
+		StandsIdleWithout(enemy.spawnPoints[0], enemy, "IDLE");
 	}
 
 	[Fact]
@@ -134,13 +140,7 @@ public class EnemyTests
 		Assert.Equal(19, civilian.transform.position.z, 0);
 		Play.Run("wait 9.1");
 		Assert.Equal(1, civilian.lastPos);
-		// A missing waypoint leaves it standing idle.
-		Object.Destroy(civilian.spawnPoints[1].gameObject);
-		Play.Run("wait 0.1");
-		Vector3 idle = civilian.transform.position;
-		Play.Run("wait 0.5");
-		Assert.Equal("maleIdle", Clip(civilian));
-		Assert.Equal(idle, civilian.transform.position);
+		StandsIdleWithout(civilian.spawnPoints[1], civilian, "maleIdle");
 		civilian.civHp = 0;
 		Game.Frame();
 		Assert.Equal("maleDeath03", Clip(civilian));
