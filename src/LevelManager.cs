@@ -30,7 +30,7 @@ public GameObject[] LockedLevelsPanel = new GameObject[9];
 		// stay at 8 or less or the arrays overflow.
 		for (var i = 1; i <= completedLevelsIndex; i++) {
 			LockedLevelsPanel[i].SetActive (false);
-			levelButton [i].GetComponent<Button> ().interactable = true;
+			levelButton [i].interactable = true;
 		}
 	}
 

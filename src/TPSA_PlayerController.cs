@@ -2201,7 +2201,7 @@ public class TPSA_PlayerController : MonoBehaviour
 			print("error");
 			IsDead = true;
 			
-			GameObject ragDollInstance = Instantiate<GameObject>(RagDoll, PTransform.position, PTransform.rotation);
+			GameObject ragDollInstance = Instantiate(RagDoll, PTransform.position, PTransform.rotation);
 			Transform[] ragDollBones = ragDollInstance.GetComponentsInChildren<Transform>();
 			Transform[] playerBones = PTransform.GetComponentsInChildren<Transform>();
 			

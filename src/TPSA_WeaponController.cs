@@ -62,7 +62,7 @@ public class TPSA_WeaponController : MonoBehaviour
         enemy = FindObjectsOfType<DamageManager>();
         for (int i = 0; i < enemy.Length; i++)
         {
-            enemyHp = enemy[i].GetComponent<DamageManager>();
+            enemyHp = enemy[i];
 
         }
     }
@@ -504,7 +504,7 @@ public class TPSA_WeaponController : MonoBehaviour
         Quaternion _rotation = CurrentSelectedWeapon.MuzzleFlashPosition.transform.rotation;
         Vector3 _position = CurrentSelectedWeapon.MuzzleFlashPosition.transform.position;
 
-        var _go = (GameObject)Instantiate(CurrentSelectedWeapon.MuzzleFlash, _position, _rotation);
+        var _go = Instantiate(CurrentSelectedWeapon.MuzzleFlash, _position, _rotation);
 
         // Parented to the muzzle so the flash follows the weapon.
         TPSA_Utils.SetParentToObject (_go, CurrentSelectedWeapon.MuzzleFlashPosition);
@@ -517,7 +517,7 @@ public class TPSA_WeaponController : MonoBehaviour
 
         // Spawned 0.2 above the weapon and ejected sideways, using CapsulePosition's right axis
         // when it is set.
-        var _capsule = (GameObject)Instantiate(CurrentSelectedWeapon.Capsule, CurrentSelectedWeapon.Weapon.position + new Vector3(0, 0.2f, 0), Random.rotation);
+        var _capsule = Instantiate(CurrentSelectedWeapon.Capsule, CurrentSelectedWeapon.Weapon.position + new Vector3(0, 0.2f, 0), Random.rotation);
         
         if (CurrentSelectedWeapon.CapsulePosition == null)
         {
@@ -710,7 +710,7 @@ public class TPSA_WeaponController : MonoBehaviour
         Quaternion _rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
         Vector3 _position = hit.point;
 
-        var _part = (GameObject)Instantiate(particle, _position, _rotation);
+        var _part = Instantiate(particle, _position, _rotation);
         _part.transform.parent = hit.transform;
         return _part;
     }
@@ -872,7 +872,7 @@ public class TPSA_WeaponController : MonoBehaviour
 
                 // The projectile is made non-kinematic and solid so it collides. It carries damage
                 // without hit data, and it is stored so FixedUpdate keeps pushing it.
-                var _physicObject = (GameObject)Instantiate(CurrentSelectedWeapon.PhysicsFireObject, CurrentSelectedWeapon.PhysicsFireObjectPosition.position, CurrentSelectedWeapon.PhysicsFireObjectPosition.rotation);
+                var _physicObject = Instantiate(CurrentSelectedWeapon.PhysicsFireObject, CurrentSelectedWeapon.PhysicsFireObjectPosition.position, CurrentSelectedWeapon.PhysicsFireObjectPosition.rotation);
                     
                 TPSA_PhysicsFireObject _physic = _physicObject.GetComponent<TPSA_PhysicsFireObject>();
                 _physic.DamageInformation = _damage;
@@ -898,7 +898,7 @@ public class TPSA_WeaponController : MonoBehaviour
         _damage.Damage = CurrentSelectedWeapon.Damage;
         _damage.Power = CurrentSelectedWeapon.Power;
                 
-        var _physicObject = (GameObject)Instantiate(CurrentSelectedWeapon.PhysicsFireObject, CurrentSelectedWeapon.PhysicsFireObjectPosition.position, CurrentSelectedWeapon.PhysicsFireObjectPosition.rotation);
+        var _physicObject = Instantiate(CurrentSelectedWeapon.PhysicsFireObject, CurrentSelectedWeapon.PhysicsFireObjectPosition.position, CurrentSelectedWeapon.PhysicsFireObjectPosition.rotation);
                     
         TPSA_PhysicsFireObject _physic = _physicObject.GetComponent<TPSA_PhysicsFireObject>();
         _physic.DamageInformation = _damage;
@@ -906,8 +906,8 @@ public class TPSA_WeaponController : MonoBehaviour
         Rigidbody _rigidBody = _physicObject.GetComponent<Rigidbody>();
         _rigidBody.isKinematic = false;
         _rigidBody.GetComponent<Collider>().isTrigger = false;
-        _rigidBody.GetComponent<Rigidbody>().velocity = Vector3.zero;
-        _rigidBody.GetComponent<Rigidbody>().AddForce(PController.GetStartingVelocity(), ForceMode.VelocityChange);
+        _rigidBody.velocity = Vector3.zero;
+        _rigidBody.AddForce(PController.GetStartingVelocity(), ForceMode.VelocityChange);
     }
     
 }
