@@ -339,9 +339,7 @@ public class TPSA_PlayerController : MonoBehaviour
 	{
 		/* Check if the player is grounded*/
 		
-		bool isGrounded = Physics.CheckCapsule(PCollider.bounds.center, new Vector3(PCollider.bounds.center.x, PCollider.bounds.min.y - 0.98f, PCollider.bounds.center.z), 0.22f, WalkableLayer);
-		
-		return isGrounded;
+		return Physics.CheckCapsule(PCollider.bounds.center, new Vector3(PCollider.bounds.center.x, PCollider.bounds.min.y - 0.98f, PCollider.bounds.center.z), 0.22f, WalkableLayer);
 	}
 	
 	/********************************************************/
@@ -1313,7 +1311,6 @@ public class TPSA_PlayerController : MonoBehaviour
 			float dist = Vector3.Distance(progress, lastPosition);
 			
 			RaycastHit hit;
-			hit = new RaycastHit();
 			
 			if (Physics.Raycast(lastPosition, rayDirection, out hit, dist)) 
 			{
@@ -1333,8 +1330,7 @@ public class TPSA_PlayerController : MonoBehaviour
 	/********************************************************/
 	Vector3 GetTargetPosition()
 	{
-		Vector3 newT = new Vector3(PCamera.AimTarget.position.x, PCamera.AimTarget.position.y + 1.8f, PCamera.AimTarget.position.z + 2.8f);
-		return newT;
+		return new Vector3(PCamera.AimTarget.position.x, PCamera.AimTarget.position.y + 1.8f, PCamera.AimTarget.position.z + 2.8f);
 	}
 	
 	
@@ -1653,14 +1649,10 @@ public class TPSA_PlayerController : MonoBehaviour
 		float rayDistance = 1.0f;
 				
 		float characterHeight = PTransform.lossyScale.y ;
-		float centerMargin =  characterHeight / 2;
 
 		this.setPlayerPoints();
-		Vector3 top = pTop; 
-		Vector3 down = pDown;
-		Vector3 middle = pMiddle;
 		
-		if(Physics.Raycast(down, PTransform.forward, out hit, rayDistance))
+		if(Physics.Raycast(pDown, PTransform.forward, out hit, rayDistance))
 		{
 			if(hit.collider == null)
 				return false;
@@ -1673,7 +1665,6 @@ public class TPSA_PlayerController : MonoBehaviour
 			// The enum member name is also the animator bool name set in stepOver, and it is
 			// compared below to choose how high to lift the player.
 			string jumpName = Enum.GetName(typeof(TPSA_Jump.Type), jumpObject.JumpType);
-			jumpObject = null;
 				
 			if(jumpName.Length > 1)
 			{
@@ -1682,15 +1673,15 @@ public class TPSA_PlayerController : MonoBehaviour
 				// obstacle's scale. Each vault type then adds its own offset.
 				jumpHeight = characterHeight / 2;				
 				Transform objTransform = hit.transform;
-				float c = objTransform.lossyScale.y / 2;
+				float obstacleHalfHeight = objTransform.lossyScale.y / 2;
 		
-				jumpHeight = jumpHeight - c;
+				jumpHeight = jumpHeight - obstacleHalfHeight;
 				jumpHeight = PTransform.position.y + jumpHeight;
 				
 				jumpType = jumpName;				
 						
 				
-				bool hasMiddle = Physics.Raycast(middle, PTransform.forward, rayDistance);
+				bool hasMiddle = Physics.Raycast(pMiddle, PTransform.forward, rayDistance);
 				
 				// JumpOver and StepUp need the mid-height ray to be clear, so the obstacle is
 				// below chest height.
@@ -1709,7 +1700,7 @@ public class TPSA_PlayerController : MonoBehaviour
 					return true;						
 				}
 				
-				bool hasTop = Physics.Raycast(top, PTransform.forward, rayDistance);
+				bool hasTop = Physics.Raycast(pTop, PTransform.forward, rayDistance);
 				
 				// JumpWall needs a wall at mid height but a clear top, so the wall is climbable
 				// and not a full-height barrier.
@@ -1761,14 +1752,13 @@ public class TPSA_PlayerController : MonoBehaviour
 	/********************************************************/
 	void ApplyJumpHeight()
 	{		
-		float restHeight = this.jumpHeight;
 		float nTime = currentAnimationTime(0);
 		
 		// Lifts the player toward jumpHeight only during the first 10% of the jump clip. JumpWall
 		// rises more slowly because its offset is much larger.
 		if(nTime > 0F && nTime < 0.1F)
 		{
-			Vector3 restTo = new Vector3(PTransform.position.x, restHeight, PTransform.position.z);
+			Vector3 restTo = new Vector3(PTransform.position.x, this.jumpHeight, PTransform.position.z);
 			
 			if(jumpType == "JumpWall")
 				PTransform.position = Vector3.Lerp(PTransform.position, restTo , 0.02f);
@@ -1903,8 +1893,6 @@ public class TPSA_PlayerController : MonoBehaviour
 							objectToPickup.Texture,
 							true
 						);		
-						
-						weap = null;
 						
 					}
 
@@ -2095,15 +2083,13 @@ public class TPSA_PlayerController : MonoBehaviour
 	/********************************************************/
 	int currentStateInfoTag (int layer)
 	{
-		int c = PAnimator.GetCurrentAnimatorStateInfo (layer).tagHash;
-		return c;
+		return PAnimator.GetCurrentAnimatorStateInfo (layer).tagHash;
 	}
 	
 	/********************************************************/
 	float currentAnimationTime( int layer )
 	{
-		float c = PAnimator.GetCurrentAnimatorStateInfo (layer).normalizedTime;
-		return c;
+		return PAnimator.GetCurrentAnimatorStateInfo (layer).normalizedTime;
 	}
 	
 	/********************************************************/

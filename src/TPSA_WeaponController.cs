@@ -217,15 +217,11 @@ public class TPSA_WeaponController : MonoBehaviour
     {
         if (HasWeaponSelected())
         {
-            int _totalWeapons = this.Weapons.Length;
             int _currentIndex = this.GetCurrentWeaponIndex();
             int _nextIndex = _currentIndex + 1;
           
             if (_nextIndex < 9)
             {
-               
-                var _hasNextWeapon = false;
-
                 // Requires Weapons to hold at least ten entries, because this scan reads up to
                 // index 9. When the next index is 9 or more, the last weapon reached by stepping
                 // is reselected instead.
@@ -234,7 +230,6 @@ public class TPSA_WeaponController : MonoBehaviour
                     if (this.Weapons[i].HasWeapon)
                     {
                         this.DeactivateSelectedWeapon();
-                        _hasNextWeapon = true;
                         this.SelectWeaponByIndex(i);
                         lastweap = i;
                         break;
@@ -269,14 +264,11 @@ public class TPSA_WeaponController : MonoBehaviour
             // last weapon reached by stepping is reselected.
             if (_prevIndex > 0)
             {
-                var _hasPreviousWeapon = false;
-
                 for (int i = _prevIndex; i >= 0; i--)
                 {
                     if (this.Weapons[i].HasWeapon)
                     {
                         this.DeactivateSelectedWeapon();
-                        _hasPreviousWeapon = true;
                         this.SelectWeaponByIndex(i);
                         lastweap = i;
                         break;
@@ -761,8 +753,7 @@ public class TPSA_WeaponController : MonoBehaviour
                 {
                     if (_hit.collider.tag == "Enemy")
                     {
-                        DamageManager enemytaken = _hit.collider.GetComponent<DamageManager>();
-                        enemytaken.hp -= CurrentSelectedWeapon.Damage;
+                        _hitEnemy.hp -= CurrentSelectedWeapon.Damage;
                     }
                     else if (_hit.collider.tag == "Civilian")
                     {
@@ -844,7 +835,6 @@ public class TPSA_WeaponController : MonoBehaviour
                                 // Sent upwards so a ReceiveDamage handler on any parent can react.
                                 // A missing receiver is ignored.
                                 _hit.collider.SendMessageUpwards("ReceiveDamage", _damage, SendMessageOptions.DontRequireReceiver);
-                                _part = null;
                             }
                         }
                     }                   
