@@ -7,19 +7,19 @@ public class RotateAorrow : MonoBehaviour {
 	int count;
 	void Update ()
 	{
-		Vector3 vector3 = new Vector3 (transform.position.x,transform.position.y, transform.position.z);
+		Vector3 position = transform.position;
 		// The rise lasts 30 frames and the fall 30, so the object comes back to where it started.
 		if (count < 30) {
-			vector3.y += 0.025f;
+			position.y += 0.025f;
 			count += 1;
 		} else if (count >= 30) {
-			vector3.y -= 0.025f;
+			position.y -= 0.025f;
 			count += 1;
 		} 
 		if (count == 60) {
 			count = 0;
 		}
 
-		transform.position = new Vector3 (transform.position.x,vector3.y, transform.position.z);
+		transform.position = position;
 	}
 }

@@ -41,10 +41,8 @@ public class touchRotation : MonoBehaviour {
                 {
                     // Per-frame delta; storing the current position makes the next frame measure
                     // from here.
-                    var delta = t.position;
-                    var temp = delta;
-                    delta -= touch;
-                    touch = temp;
+                    Vector2 delta = t.position - touch;
+                    touch = t.position;
                     //エイム時
                     if (TPSA_PlayerController.aim)
                     {
