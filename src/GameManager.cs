@@ -318,7 +318,7 @@ public class GameManager : MonoBehaviour {
 		if (isGameOver == true) 
 		{
 			// The interstitial shows after 0.3 s and then time is frozen at zero.
-			StartCoroutine (waitForSec ());
+			StartCoroutine (ShowInterstitialAndFreeze ());
 			DisableAllCanvas (); 
 			gameOverCanvas.enabled = true;
 			isPause = true;
@@ -326,7 +326,7 @@ public class GameManager : MonoBehaviour {
 
 		if (isGameWon == true) 
 		{
-			StartCoroutine (waitForSec ());
+			StartCoroutine (ShowInterstitialAndFreeze ());
 			DisableAllCanvas (); 
 			gameWonCanvas.enabled = true;
 			isPause = true;
@@ -340,7 +340,7 @@ public class GameManager : MonoBehaviour {
 	/// <summary>
 	/// Waits in scaled time, so it must start while timeScale is still above zero.
 	/// </summary>
-	IEnumerator waitForSec()
+	IEnumerator ShowInterstitialAndFreeze()
 	{
 		yield return new WaitForSeconds (.3f);
 		GoogleAdsManager.Instance.ShowInterstitial ();
@@ -348,7 +348,7 @@ public class GameManager : MonoBehaviour {
 	}
 	public void Pause()
 	{
-		StartCoroutine (waitForSec ());
+		StartCoroutine (ShowInterstitialAndFreeze ());
 		DisableAllCanvas (); 
 		pauseCanvas.enabled = true;
 		isPause = true;
