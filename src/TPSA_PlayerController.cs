@@ -1214,7 +1214,7 @@ public class TPSA_PlayerController : MonoBehaviour
 			return;
 			
 				
-		TPSA_InventoryItem weaponBox = PInventory.GetIInventoryItemByType(TPSA_Object.Type.BulletBox, PWController.CurrentSelectedWeapon.WeaponId);
+		TPSA_InventoryItem weaponBox = PInventory.GetInventoryItemByType(TPSA_Object.Type.BulletBox, PWController.CurrentSelectedWeapon.WeaponId);
 		
 		if(weaponBox == null || weaponBox.Qtd <= 0)
 			return;
@@ -1928,7 +1928,7 @@ public class TPSA_PlayerController : MonoBehaviour
 		if(this.wasHealing)
 			return;
 			
-			TPSA_InventoryItem bandage = PInventory.GetIInventoryItemByType(TPSA_Object.Type.Bandage, 0);
+			TPSA_InventoryItem bandage = PInventory.GetInventoryItemByType(TPSA_Object.Type.Bandage, 0);
 			
 			if(bandage == null || bandage.Qtd <= 0)
 				return;
@@ -1967,7 +1967,7 @@ public class TPSA_PlayerController : MonoBehaviour
 	/********************************************************/
 	void UseBandage()
 	{
-		TPSA_InventoryItem bandage = PInventory.GetIInventoryItemByType(TPSA_Object.Type.Bandage, 0);
+		TPSA_InventoryItem bandage = PInventory.GetInventoryItemByType(TPSA_Object.Type.Bandage, 0);
 		
 		if(bandage == null || bandage.Qtd <= 0)
 			return;

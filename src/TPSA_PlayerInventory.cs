@@ -6,7 +6,7 @@ public class TPSA_PlayerInventory : MonoBehaviour
 	public bool Visible;
 	public List<TPSA_InventoryItem> Items = new List<TPSA_InventoryItem>();
 
-	public TPSA_InventoryItem GetIInventoryItemByType(TPSA_Object.Type type, int id)
+	public TPSA_InventoryItem GetInventoryItemByType(TPSA_Object.Type type, int id)
 	{
 		foreach (TPSA_InventoryItem item in Items)
 		{
@@ -26,7 +26,7 @@ public class TPSA_PlayerInventory : MonoBehaviour
 	/// </summary>
 	public void AddItem(string name, int id, TPSA_Object.Type type, string description, int quantity, Texture texture, bool stack)
 	{
-		TPSA_InventoryItem item = stack ? GetIInventoryItemByType(type, id) : null;
+		TPSA_InventoryItem item = stack ? GetInventoryItemByType(type, id) : null;
 		if (item != null)
 		{
 			item.Qtd += quantity;
@@ -48,7 +48,7 @@ public class TPSA_PlayerInventory : MonoBehaviour
 	/// </summary>
 	public void UseItem(string name, int id, TPSA_Object.Type type, int qtd = -1)
 	{
-		TPSA_InventoryItem item = GetIInventoryItemByType(type, id);
+		TPSA_InventoryItem item = GetInventoryItemByType(type, id);
 		if (item != null)
 			item.Qtd += qtd;
 	}

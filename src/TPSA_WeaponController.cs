@@ -111,7 +111,7 @@ public class TPSA_WeaponController : MonoBehaviour
             // The inventory lookup is cached and repeated only when the selected weapon id
             // changes. BulletBoxCount is refreshed every frame and falls to 0 when no box is held.
             if(inventoryItem == null || inventoryItem.Id != CurrentSelectedWeapon.WeaponId)   
-                inventoryItem = PController.PInventory.GetIInventoryItemByType(TPSA_Object.Type.BulletBox, CurrentSelectedWeapon.WeaponId);            
+                inventoryItem = PController.PInventory.GetInventoryItemByType(TPSA_Object.Type.BulletBox, CurrentSelectedWeapon.WeaponId);            
             
             if(inventoryItem != null)            
                 CurrentSelectedWeapon.BulletBoxCount = inventoryItem.Qtd;            

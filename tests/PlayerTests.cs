@@ -99,7 +99,7 @@ public class PlayerTests
 		Play.Run("wait 0.1");
 		Assert.Equal(2, wc.CurrentSelectedWeapon.WeaponId);
 		Assert.True(wc.Weapons[2].WeaponGM.activeSelf);
-		Assert.NotNull(pc.PInventory.GetIInventoryItemByType(TPSA_Object.Type.Weapon, 2));
+		Assert.NotNull(pc.PInventory.GetInventoryItemByType(TPSA_Object.Type.Weapon, 2));
 		Assert.True(GameManager.Instance.obj1Done.enabled);
 		Assert.Null(GameObject.Find("GunShop"));
 	}
@@ -111,8 +111,8 @@ public class PlayerTests
 		Play.Run("goto Sniper", "goto Crate");
 		Assert.False(pc.interactImage.enabled || pc.CanPickup);
 		Play.Pick("BulletBox", "Bandage");
-		Assert.Equal(1, pc.PInventory.GetIInventoryItemByType(TPSA_Object.Type.BulletBox, 2).Qtd);
-		Assert.Equal(1, pc.PInventory.GetIInventoryItemByType(TPSA_Object.Type.Bandage, 0).Qtd);
+		Assert.Equal(1, pc.PInventory.GetInventoryItemByType(TPSA_Object.Type.BulletBox, 2).Qtd);
+		Assert.Equal(1, pc.PInventory.GetInventoryItemByType(TPSA_Object.Type.Bandage, 0).Qtd);
 		Assert.Equal(2, pc.PInventory.Items.Count);
 	}
 
@@ -284,7 +284,7 @@ public class PlayerTests
 		pc.Health = 70;
 		Play.Run("wait 0.5", "key G", "wait 1.5");
 		Assert.Equal(100, pc.Health);
-		Assert.Equal(0, pc.PInventory.GetIInventoryItemByType(TPSA_Object.Type.Bandage, 0).Qtd);
+		Assert.Equal(0, pc.PInventory.GetInventoryItemByType(TPSA_Object.Type.Bandage, 0).Qtd);
 		pc.Health = 50;
 		Play.Run("wait 0.5", "key G", "wait 1.5");
 		Assert.Equal(50, pc.Health);
@@ -297,7 +297,7 @@ public class PlayerTests
 		TPSA_PlayerController pc = Play.Level(0);
 		Play.Pick("Bandage");
 		Play.Run("key G", "wait 1.5");
-		Assert.Equal(1, pc.PInventory.GetIInventoryItemByType(TPSA_Object.Type.Bandage, 0).Qtd);
+		Assert.Equal(1, pc.PInventory.GetInventoryItemByType(TPSA_Object.Type.Bandage, 0).Qtd);
 	}
 
 	[Fact]
