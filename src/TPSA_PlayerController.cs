@@ -253,8 +253,6 @@ public class TPSA_PlayerController : MonoBehaviour
 			PAnimator.SetBool("Grenade", IsHoldingGrenade);
 		if(PAnimator.GetBool ("Push") != IsPushing)
 			PAnimator.SetBool("Push", IsPushing);
-		if(PAnimator.GetBool ("Push") != IsPushing)
-			PAnimator.SetBool("Push", IsPushing);
 		if( PAnimator.GetBool ("UseLadder") != climbingLadder)
 			PAnimator.SetBool("UseLadder", climbingLadder);
 		if(PAnimator.GetBool("InLadder") != IsClimbingLadder)
@@ -423,7 +421,7 @@ public class TPSA_PlayerController : MonoBehaviour
 		if(this.IsPushing && this.pushObject != null)
 		{
 			
-			PAnimator.SetIKPosition(AvatarIKGoal.LeftHand, this.pushObject.LeftHandPosition.position);;
+			PAnimator.SetIKPosition(AvatarIKGoal.LeftHand, this.pushObject.LeftHandPosition.position);
 			PAnimator.SetIKPositionWeight( AvatarIKGoal.LeftHand, 1.0f);
 			
 			PAnimator.SetIKPosition(AvatarIKGoal.RightHand, this.pushObject.RightHandPosition.position);
@@ -673,7 +671,7 @@ public class TPSA_PlayerController : MonoBehaviour
 		
 		// Aiming needs a weapon and stable footing. Falling, vaulting, rolling, sliding, reloading
 		// and healing all block it.
-		if(aim && WeaponId > 0 && !wasFalling  && IsGrounded && !isPassingOver && !isSliding && currentStateInfoTag(0) != RollHashTag && !isRolling && !isSliding && !IsReloading && currentStateInfoTag(2) != HealHashTag)
+		if(aim && WeaponId > 0 && !wasFalling  && IsGrounded && !isPassingOver && !isSliding && currentStateInfoTag(0) != RollHashTag && !isRolling && !IsReloading && currentStateInfoTag(2) != HealHashTag)
 		{					
 			if( (currentStateInfoTag(0) == CoverHashTag && !IsAimedInCover) || isAimingTransitionInCover)
 			{				

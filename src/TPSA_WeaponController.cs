@@ -427,10 +427,8 @@ public class TPSA_WeaponController : MonoBehaviour
         {
             if (CurrentSelectedWeapon.IsSelected)
             {
-                {
-                    if (CurrentSelectedWeapon.WeaponGM.activeSelf)
-                        CurrentSelectedWeapon.WeaponGM.SetActive(false);
-                }
+                if (CurrentSelectedWeapon.WeaponGM.activeSelf)
+                    CurrentSelectedWeapon.WeaponGM.SetActive(false);
             }
         }
 
@@ -760,10 +758,6 @@ public class TPSA_WeaponController : MonoBehaviour
                         civiliansmovedie civiliansmovetaken = _hit.collider.GetComponent<civiliansmovedie>();
                         civiliansmovetaken.civHp -= CurrentSelectedWeapon.Damage;
                     }
-                    else
-                    {
-
-                    }
                 }
 
                 // carHp is static and shared, and each hit removes 10. From 100, the tenth hit
@@ -782,11 +776,6 @@ public class TPSA_WeaponController : MonoBehaviour
                         e.enabled = true;
                         Destroy(GameObject.FindGameObjectWithTag("car"),5);
                         SoundManager.Instance.GorillaFire2AttackSound();
-                    }
-
-                    else
-                    {
-
                     }
                 }
                 if (_hit.rigidbody)                
